@@ -23,7 +23,7 @@ namespace Radio2MP3Project
         RegistryTools reg = new RegistryTools();
         string[] _categorylist = new string[] { "Adult Contemporary", "Bluegrass", "Blues", "Bollywood Music", "Celtic", "Childrens Radio", "Christian Music", "Christmas Music", "Classical Music", "College Station", "Country Music", "Easy Listening", "Electronic", "Folk", "Heavy Metal", "Hip Hop", "Jazz", "New Age Music", "Oldies" , "Pop Music","R & B","Reggae", "Retro Music", "Rock Music", "Soul Music", "Soundtracks", "Sports News", "Talk Radio", "Top 40", "Variety Radio", "World Music", "Favorite" };
         static string default_path = "util\\MPlayer.exe";
-        static string default_args = "{url}-cache 2048 -dumpstream -dumpfile {out}";
+        static string default_args = "{url} -cache 2048 -dumpstream -dumpfile {out}";
         static string default_args_play = "{url}";
         List<string> mydataName = new List<string>();
         List<string> mydataUrl = new List<string>();
@@ -222,6 +222,7 @@ namespace Radio2MP3Project
         private void NeedUpdate()
         {
             Process.Start("UpdateApp.exe", "\"RadioKlone\" \"286\" \"1.1.0\" false");
+            reg.Write("LastUpdate", GlobalClass.today);
         }
         void RefreshListStream()
         {

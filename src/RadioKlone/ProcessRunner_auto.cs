@@ -200,6 +200,7 @@ namespace Radio2MP3Project
 
             _process.Start();
             _process.BeginOutputReadLine();
+            _process.BeginErrorReadLine();
         }
 
         private void CloseOrKillProcess()
