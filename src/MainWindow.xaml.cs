@@ -339,14 +339,6 @@ namespace Radio2MP3Project
             }
             comboCategory.SelectedIndex = 0;
             cbCategory.SelectedIndex = 0;
-            for (int i = 0; i < mydataName.Count; i++)
-            {
-                if (mydataCategory.ElementAt(i) == _categorylist[comboCategory.SelectedIndex])
-                {
-                    comboStreamList.Items.Add(mydataName.ElementAt(i));
-                    mydataTempUrl.Add(mydataUrl.ElementAt(i));
-                }
-            }
             comboStreamList.SelectedIndex = 0;
             int categoryIndex = (reg.Read("SecletedCategory") == null) ? 0 : Convert.ToInt16(reg.Read("SecletedCategory").ToString());
             comboCategory.SelectedIndex = categoryIndex;
