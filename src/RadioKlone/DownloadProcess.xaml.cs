@@ -28,7 +28,14 @@ namespace Radio2MP3Project
         {
             if (e.Error == null)
             {
-                File.Copy(_tempFile, reg.GetMyAppData() + "radio.xml", true);
+                try
+                {
+                    File.Copy(_tempFile, reg.GetMyAppData() + "radio.xml", true);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("The station list could not be saved: " + ex.Message, "RadioKlone Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
             }
             else
             {
