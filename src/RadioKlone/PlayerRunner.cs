@@ -7,13 +7,12 @@ namespace Radio2MP3Project
         protected override void GetCommandFromProcInfo(PlayInfo procInfo, out string path, out string args)
         {
             path = procInfo.Path;
-            args = GenerateRecorderArgs(procInfo.Args, procInfo.Url);
+            args = GeneratePlayerArgs(procInfo.Args, procInfo.Url);
         }
 
-        public static string GenerateRecorderArgs(string args, string url)
+        public static string GeneratePlayerArgs(string args, string url)
         {
-            args = url;
-            return args;
+            return url;
         }
     }
 }
