@@ -499,18 +499,16 @@ namespace Radio2MP3Project
         {
             if (listViewStream.SelectedIndex >= 0)
             {
-                int t = 0;
-                List<StreamList> tmp1 = (List<StreamList>)listViewStream.ItemsSource;
+                int index = 0;
+                List<StreamList> shownStreams = (List<StreamList>)listViewStream.ItemsSource;
                 for (int i = 0; i < mydata.Count; i++)
                 {
-                    if (tmp1.ElementAt(listViewStream.SelectedIndex).Name == mydata.ElementAt(i).Name && tmp1.ElementAt(listViewStream.SelectedIndex).Category == mydata.ElementAt(i).Category && tmp1.ElementAt(listViewStream.SelectedIndex).Url == mydata.ElementAt(i).Url)
+                    if (shownStreams.ElementAt(listViewStream.SelectedIndex).Name == mydata.ElementAt(i).Name && shownStreams.ElementAt(listViewStream.SelectedIndex).Category == mydata.ElementAt(i).Category && shownStreams.ElementAt(listViewStream.SelectedIndex).Url == mydata.ElementAt(i).Url)
                     {
-                        t = i;
+                        index = i;
                         break;
                     }
                 }
-
-                int index = t;
                 AddStream add = new AddStream(_categorylist, new StreamList(mydataCategory.ElementAt(index), mydataName.ElementAt(index), mydataUrl.ElementAt(index)), reg.GetMyAppData() + "lang/" + cbLanguage.SelectedValue.ToString().ToLower() + ".xml");
                 add.ShowDialog();
                 if (add.needToAdd == true)
@@ -664,17 +662,16 @@ namespace Radio2MP3Project
         {
             if (listViewStream.SelectedIndex >= 0)
             {
-                int t = 0;
-                List<StreamList> tmp1 = (List<StreamList>)listViewStream.ItemsSource;
+                int index = 0;
+                List<StreamList> shownStreams = (List<StreamList>)listViewStream.ItemsSource;
                 for (int i = 0; i < mydata.Count; i++)
                 {
-                    if (tmp1.ElementAt(listViewStream.SelectedIndex).Name == mydata.ElementAt(i).Name && tmp1.ElementAt(listViewStream.SelectedIndex).Category == mydata.ElementAt(i).Category && tmp1.ElementAt(listViewStream.SelectedIndex).Url == mydata.ElementAt(i).Url)
+                    if (shownStreams.ElementAt(listViewStream.SelectedIndex).Name == mydata.ElementAt(i).Name && shownStreams.ElementAt(listViewStream.SelectedIndex).Category == mydata.ElementAt(i).Category && shownStreams.ElementAt(listViewStream.SelectedIndex).Url == mydata.ElementAt(i).Url)
                     {
-                        t = i;
+                        index = i;
                         break;
                     }
                 }
-                int index = t;
                 RemoveElement(reg.GetMyAppData() + mydataFile.ElementAt(index), mydataIndex.ElementAt(index));
                 mydataUrl.RemoveAt(index);
                 mydataName.RemoveAt(index);
